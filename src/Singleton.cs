@@ -1,0 +1,30 @@
+using UnityEngine;
+
+/// <summary>
+/// With isPersistant the first instance survives scene loads and later copies destroy themselves;
+/// otherwise the newest Awake takes the slot.
+/// </summary>
+public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Instance>
+{
+    public static Instance instance;
+    public bool isPersistant;
+    public virtual void Awake()
+    {
+        if (isPersistant)
+        {
+            if (!instance)
+            {
+                instance = this as Instance;
+            }
+            else
+            {
+                DestroyObject(this.gameObject);
+            }
+            DontDestroyOnLoad(this.gameObject);
+        }
+        else
+        {
+            instance = this as Instance;
+        }
+    }
+}
