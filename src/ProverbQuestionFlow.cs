@@ -129,7 +129,7 @@ public class ProverbQuestionFlow : MonoBehaviour {
 				float diff = questionEndTime - questionStartTime;
 
 				if (diff <= 5f) {
-					extraTimePoint += (int)((decimal.Round ((decimal)(5f - diff), 1, MidpointRounding.AwayFromZero)) * correctScale);
+					extraTimePoint += (int)((decimal.Round ((decimal)(5f - diff), 1, System.MidpointRounding.AwayFromZero)) * correctScale);
 					Debug.Log ("Diff: " + diff + " - Point: " + extraTimePoint);
 				} else {
 					extraTimePoint = extraTimePoint;
