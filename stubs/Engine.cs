@@ -147,8 +147,7 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal float until;
-        internal int afterFrame;
+        internal int afterFrame, untilFrame;
     }
 
     public static class Time
@@ -230,7 +229,7 @@ namespace UnityEngine
             foreach (Coroutine c in coroutines.ToList())
             {
                 if (c.owner.destroyed) { coroutines.Remove(c); continue; }
-                if (frame > c.afterFrame && Time.time >= c.until)
+                if (frame > c.afterFrame && frame >= c.untilFrame)
                 {
                     coroutines.Remove(c);
                     Step(c);
@@ -335,7 +334,7 @@ namespace UnityEngine
                 return;
             }
             c.afterFrame = frame;
-            c.until = c.routine.Current is WaitForSeconds wait ? Time.time + wait.seconds : 0;
+            c.untilFrame = c.routine.Current is WaitForSeconds wait ? frame + (int)Math.Ceiling(wait.seconds / Time.frameLength - 1e-3) : 0;
             coroutines.Add(c);
         }
     }
