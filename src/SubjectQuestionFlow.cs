@@ -56,6 +56,8 @@ public class SubjectQuestionFlow : MonoBehaviour
 	// Use this for initialization
 	void Start ()
 	{
+		questionModeCount = QuestionDBManager.getLastQuestionMode (GameFlowManager.questionType);
+
 		// The book topic uses its own panel, and the timer must hide that same panel at the end.
 		if (GameFlowManager.questionType == QuestionDBManager.QuestionType.Subject4)
 		{

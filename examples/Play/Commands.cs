@@ -79,7 +79,8 @@ public static class Commands
         foreach (var flag in animator?.flags ?? new System.Collections.Generic.Dictionary<string, bool>())
             if (flag.Value) text.Append("  {").Append(flag.Key).Append('}');
         AudioSource audio = go.GetComponent<AudioSource>();
-        if (audio != null && audio.isPlaying) text.Append("  (playing ").Append(audio.clip.name).Append(')');
+        if (audio != null && audio.isPlaying)
+            text.Append("  (playing ").Append(audio.clip.name).Append(audio.volume < 1 ? string.Format(CultureInfo.InvariantCulture, " at {0:0.##}", audio.volume) : string.Empty).Append(')');
         text.AppendLine();
         for (int i = 0; i < go.transform.childCount; i++) Describe(go.transform.GetChild(i).gameObject, depth + 1, text);
     }
