@@ -393,7 +393,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 	}
 	IEnumerator waitForBadgeAnim(){
 		yield return new WaitForSeconds (1.5f);
-		Animator anim = subjectPanel.GetChild(4).gameObject.GetComponent<Animator>();
+		Animator anim = subjectPanel.GetChild(3).gameObject.GetComponent<Animator>();
 		anim.SetBool ("badge", false);
 	}
 
@@ -689,7 +689,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 						int i = 0;
 						bool hide = false;
 						foreach (JSONObject objItem in obj.list) {
-							if (i > 3) {
+							if (i > 2) {
 								break;
 							}
 							if ((rank == 1 && i == 0) || (rank == 2 && i == 1) || (rank == 3 && i == 2)) {

@@ -81,7 +81,7 @@ public class GetHighScore : MonoBehaviour {
 					int i = 0;
 					bool hide = false;
 					foreach (JSONObject objItem in obj.list) {
-						if (i > 3) {
+						if (i > 2) {
 							break;
 						}
 						Debug.Log (i + string.Empty);

@@ -67,7 +67,7 @@ public static class Commands
             text.Append(string.Format(CultureInfo.InvariantCulture, "  at ({0:0.#}, {1:0.#})", rect.anchoredPosition.x, rect.anchoredPosition.y));
         if (rect.localScale.x < 0) text.Append("  mirrored");
         Text label = go.GetComponent<Text>();
-        if (label != null) text.Append("  \"").Append(label.text).Append('"');
+        if (label != null) text.Append("  \"").Append(label.text).Append('"').Append(label.color.r == 1 && label.color.g == 0 ? "  red" : string.Empty);
         Image image = go.GetComponent<Image>();
         if (image != null && !image.enabled) text.Append("  off");
         else if (image?.sprite != null) text.Append("  <").Append(image.sprite.name).Append('>');

@@ -37,6 +37,8 @@ public static class Session
         Engine.Boot();
     }
 
+    public static void StopServer() => server.Dispose();
+
     /// <summary>Runs the commands in turn and returns what they printed.</summary>
     public static string Do(params string[] commands) => string.Concat(commands.Select(Commands.Run));
 
