@@ -198,7 +198,7 @@ namespace UnityEngine
             Frame();
         }
 
-        /// <summary>Removes every object, coroutine, key and pending load, and sets the clock to 0.</summary>
+        /// <summary>Removes every object, coroutine, key and pending load, and sets the clock and frame cap back.</summary>
         public static void Reset()
         {
             foreach (GameObject go in Roots) Destroy(go);
@@ -207,6 +207,7 @@ namespace UnityEngine
             frame = levelLoadFrame = 0;
             pendingScene = -1;
             sceneName = string.Empty;
+            Application.targetFrameRate = -1;
         }
 
         public static void Press(KeyCode key) => keys.Add(key);
