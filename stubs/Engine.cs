@@ -185,7 +185,7 @@ namespace UnityEngine
         public static IEnumerable<GameObject> Roots => sceneRoots.Concat(persistentRoots).ToList();
 
         /// <summary>Every object active in the hierarchy, depth first.</summary>
-        public static IEnumerable<GameObject> ActiveObjects() => Roots.SelectMany(Active);
+        internal static IEnumerable<GameObject> ActiveObjects() => Roots.SelectMany(Active);
 
         static IEnumerable<GameObject> Active(GameObject go) => go.activeSelf && !go.destroyed
             ? new[] { go }.Concat(go.transform.Children.ToList().SelectMany(t => Active(t.gameObject)))
