@@ -195,6 +195,7 @@ namespace UnityEngine
         public static void Boot()
         {
             Load(0);
+            levelLoadFrame = frame;
             Frame();
         }
 
