@@ -35,8 +35,8 @@ public class GenerateUniqueID : MonoBehaviour {
 
             // The parts are joined with '-' and the numbers are in hex. rd.Next(1000000000) gives
             // 0 to 999999999.
-            result = name + "-" + SystemInfo.deviceModel + "-" + string.Format("{0:X}", Convert.ToInt32(timestamp))
-		    + "-" + string.Format("{0:X}", Convert.ToInt32(Time.time * 1000000)) + "-" + string.Format("{0:X}", rd.Next(1000000000));
+            result = name + "-" + SystemInfo.deviceModel + "-" + string.Format("{0:X}", Convert.ToInt64(timestamp))
+		    + "-" + string.Format("{0:X}", Convert.ToInt64(Time.time * 1000000)) + "-" + string.Format("{0:X}", rd.Next(1000000000));
 
             Debug.Log("Generated Unique ID: " + result);
             // Encode reserved chars, replace Turkish Chars & UpperCase

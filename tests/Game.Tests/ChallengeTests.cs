@@ -202,6 +202,7 @@ public class ChallengeTests
         Assert.Null(GameObject.Find("SendNamePanel"));
 
         QuestionDBManager.setHighScore(250);
+        Session.Do("wait 2150");
         Session.Do("click ChangeName", "type NewName Öykü admin", "click Save", "wait 3.1");
         Assert.Equal("OYKU ****", QuestionDBManager.getName());
         Assert.Equal("OYKU ****", GameObject.Find("ChangeName").transform.GetChild(0).GetComponent<Text>().text);
