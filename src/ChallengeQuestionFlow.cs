@@ -251,16 +251,16 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// questionModeCount advances before the wait check, so it wraps 0..4 in step with the cycle
-	/// read by createSubjectQuestion.
+	/// questionModeCount advances once per answered question, after the wait check, so it wraps
+	/// 0..4 in step with the cycle read by createSubjectQuestion.
 	/// </summary>
 	public void selectAnswer(Button button){
-		questionModeCount++;
-		if (questionModeCount == 5) {
-			questionModeCount = 0;
-		}
 		if (!waitForNewQuestionFlag) {
 			waitForNewQuestionFlag = true;
+			questionModeCount++;
+			if (questionModeCount == 5) {
+				questionModeCount = 0;
+			}
 			// The answer is matched by comparing the button's label with the key, which relies on
 			// the key's text being different from the three wrong answers.
 			if (subjectItem.Key.Equals (button.transform.GetChild (0).GetComponent<Text> ().text)) {

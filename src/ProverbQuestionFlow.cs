@@ -113,14 +113,13 @@ public class ProverbQuestionFlow : MonoBehaviour {
 	}
 
 	public void selectAnswer(Button button){
-		questionModeCount++;
-		if (questionModeCount == questionMode) {
-			questionModeCount = 0;
-		}
-		QuestionDBManager.setLastQuestionMode (QuestionDBManager.QuestionType.Proverb, questionModeCount);
-
 		if (!waitForNewQuestionFlag) {
 			waitForNewQuestionFlag = true;
+			questionModeCount++;
+			if (questionModeCount == questionMode) {
+				questionModeCount = 0;
+			}
+			QuestionDBManager.setLastQuestionMode (QuestionDBManager.QuestionType.Proverb, questionModeCount);
 
 			proverbPanel.GetChild (3).gameObject.SetActive (false);
 

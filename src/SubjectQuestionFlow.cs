@@ -133,18 +133,16 @@ public class SubjectQuestionFlow : MonoBehaviour
 		
 	public void selectAnswer(Button button)
 	{
-		// The cycle advances and is saved on every tap, even ones ignored while waiting for the
-		// next question.
-		questionModeCount++;
-		if (questionModeCount == questionMode) {
-			questionModeCount = 0;
-		}
-
-		QuestionDBManager.setLastQuestionMode (GameFlowManager.questionType, questionModeCount);
-
 		// Blocks further taps during the one-second reveal so an answer cannot be scored twice.
 		if (!waitForNewQuestionFlag) {
 			waitForNewQuestionFlag = true;
+			// The cycle advances and is saved once per answered question.
+			questionModeCount++;
+			if (questionModeCount == questionMode) {
+				questionModeCount = 0;
+			}
+
+			QuestionDBManager.setLastQuestionMode (GameFlowManager.questionType, questionModeCount);
 
 			// The answer is matched by the button's label text, so two options with the same text
 			// as the key both count as correct.

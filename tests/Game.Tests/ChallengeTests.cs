@@ -17,15 +17,17 @@ public class ChallengeTests
 
     static string Counter => GameObject.Find("Time").GetComponent<Text>().text;
 
-    /// <summary>Clicks a right (or a wrong) answer after the given seconds, then waits for the next question.</summary>
-    static void Answer(bool right, float after = 0)
+    /// <summary>Clicks a right (or a wrong) answer after the given seconds (once more during the reveal when twice), then waits for the next question.</summary>
+    static void Answer(bool right, float after = 0, bool twice = false)
     {
         string key = Flow.subjectItem.Key;
         Transform answers = GameObject.Find("Answers").transform;
         string button = Enumerable.Range(0, 4).Select(i => answers.GetChild(i))
             .First(b => (b.GetChild(0).GetComponent<Text>().text == key) == right).name;
         if (after > 0) Session.Do("wait " + after.ToString(System.Globalization.CultureInfo.InvariantCulture));
-        Session.Do("click " + button, "wait 1");
+        Session.Do("click " + button);
+        if (twice) Session.Do("click " + button);
+        Session.Do("wait 1");
     }
 
     static void AnswerAll(int count, float after = 0)
@@ -62,7 +64,7 @@ public class ChallengeTests
         }
         Assert.Same(flow.easyList[0], flow.subjectItem);
 
-        Answer(true);
+        Answer(true, twice: true);
         Answer(true);
         Assert.Equal("3 / 60", Counter);
         Assert.Same(flow.mediumList[0], flow.subjectItem);
