@@ -225,7 +225,7 @@ public class ProverbQuestionFlow : MonoBehaviour {
 			int random = Random.Range(0, proverbListEasy.Count);
 			tempProverb = proverbListEasy[random];
 
-			while (lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')).Equals(tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')))) {
+			while (proverbListEasy.Count > 1 && lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')).Equals(tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')))) {
 				Debug.Log ("Same Type: Last-" + lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')) + " -- ID- " + tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')));
 				random = Random.Range(0, proverbListEasy.Count);
 				tempProverb = proverbListEasy[random];
@@ -258,7 +258,7 @@ public class ProverbQuestionFlow : MonoBehaviour {
 			int random = Random.Range(0, proverbListMedium.Count);
 			tempProverb = proverbListMedium[random];
  
-			while (lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')).Equals(tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')))) {
+			while (proverbListMedium.Count > 1 && lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')).Equals(tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')))) {
 				Debug.Log ("Same Type: Last-" + lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')) + " -- ID- " + tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')));
 				random = Random.Range(0, proverbListMedium.Count);
 				tempProverb = proverbListMedium[random];
@@ -290,7 +290,7 @@ public class ProverbQuestionFlow : MonoBehaviour {
 			int random = Random.Range(0, proverbListHard.Count);
 			tempProverb = proverbListHard[random];
  
-			while (lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')).Equals(tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')))) {
+			while (proverbListHard.Count > 1 && lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')).Equals(tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')))) {
 				Debug.Log ("Same Type: Last-" + lastAskedQuestion.Substring(0, lastAskedQuestion.IndexOf('_')) + " -- ID- " + tempProverb.Id.Substring(0, tempProverb.Id.IndexOf('_')));
 				random = Random.Range(0, proverbListHard.Count);
 				tempProverb = proverbListHard[random];
@@ -309,7 +309,7 @@ public class ProverbQuestionFlow : MonoBehaviour {
 			if (wordParts [i].Equals (tempProverb.Key) && !first) {
 				first = true;
 				wordParts [i] = "...";
-			} else if (wordParts [i].Replace (wordParts [i].Substring (wordParts [i].Length - 1), string.Empty).Equals (tempProverb.Key) && !first) {
+			} else if (wordParts [i].Length > 0 && wordParts [i].Substring (0, wordParts [i].Length - 1).Equals (tempProverb.Key) && !first) {
 				first = true;
 				wordParts [i] = "... ,";
 			}

@@ -115,6 +115,21 @@ public class TimeModeTests
     }
 
     [Fact]
+    public void AProverbsLastKeyLeftIsAskedRightAfterItsOtherKey()
+    {
+        StartRound("Proverbs", () =>
+        {
+            QuestionDBManager.setLastQuestionMode(QuestionDBManager.QuestionType.Proverb, 4);
+            foreach (string id in new[] { "1_0", "3_0", "4_0" }) QuestionDBManager.setAskedQuestion(QuestionDBManager.QuestionType.Proverb, id, 1);
+            foreach (string id in new[] { "7_0", "8_0", "9_0" }) QuestionDBManager.setAskedQuestion(QuestionDBManager.QuestionType.Proverb, id, 3);
+        });
+        ProverbQuestionFlow flow = Session.Find<ProverbQuestionFlow>("ProverbFlow");
+        Assert.Equal("2_2", flow.proverbItem.Id);
+        Assert.True(System.Threading.Tasks.Task.Run(() => Session.Do("click Answer1", "wait 1")).Wait(10000));
+        Assert.Equal("2_1", flow.proverbItem.Id);
+    }
+
+    [Fact]
     public void AskedQuestionsAreSkippedUntilTheLevelIsUsedUp()
     {
         StartRound("Subject5");
