@@ -591,6 +591,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 			StartCoroutine (GetText (namePanel.GetChild(3).GetChild(3), true, true));
 		} else if(field != null && field.text.Length == 0){
 			Debug.Log("Main Input Empty");
+			sendScoreFlag = true;
 		} else {
 			Debug.Log ("Null");
 		}
@@ -649,6 +650,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 			yield return wwwSend.Send ();
 			if (wwwSend.isError) {
 				Debug.Log (wwwSend.error);
+				error = true;
 				panel.GetChild (0).GetComponent<Text> ().text = "BAĞLANTI HATASI";
 				yield return new WaitForSeconds (2.0f);
 				panel.gameObject.SetActive (false);

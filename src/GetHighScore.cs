@@ -230,6 +230,7 @@ public class GetHighScore : MonoBehaviour {
 			StartCoroutine (ChangeNameText (sendNamePanel.GetChild (3).GetChild (3)));
 		} else {
 			Debug.Log ("Length Problem");
+			sendScoreFlag = true;
 		}
 	}
 	

@@ -57,7 +57,7 @@ public class SceneFlowManagement : MonoBehaviour
 
             SceneManager.LoadScene(name);
         }
-        else
+        else if (GameObject.Find("Loading") != null)
         {
             GameObject.Find("Loading").transform.GetChild(0).gameObject.SetActive(false);
             GameObject.Find("Loading").transform.GetChild(1).gameObject.SetActive(false);
@@ -103,7 +103,7 @@ public class SceneFlowManagement : MonoBehaviour
             {
                 SceneManager.LoadScene(name);
             }
-            else
+            else if (GameObject.Find("Loading") != null)
             {
                 GameObject.Find("Loading").transform.GetChild(0).gameObject.SetActive(false);
                 GameObject.Find("Loading").transform.GetChild(1).gameObject.SetActive(false);
