@@ -115,7 +115,7 @@ public class TimeModeTests
     }
 
     [Fact]
-    public void AProverbsLastKeyLeftIsAskedRightAfterItsOtherKey()
+    public async System.Threading.Tasks.Task AProverbsLastKeyLeftIsAskedRightAfterItsOtherKey()
     {
         StartRound("Proverbs", () =>
         {
@@ -125,7 +125,8 @@ public class TimeModeTests
         });
         ProverbQuestionFlow flow = Session.Find<ProverbQuestionFlow>("ProverbFlow");
         Assert.Equal("2_2", flow.proverbItem.Id);
-        Assert.True(System.Threading.Tasks.Task.Run(() => Session.Do("click Answer1", "wait 1")).Wait(10000));
+        var answer = System.Threading.Tasks.Task.Run(() => Session.Do("click Answer1", "wait 1"));
+        Assert.Same(answer, await System.Threading.Tasks.Task.WhenAny(answer, System.Threading.Tasks.Task.Delay(10000)));
         Assert.Equal("2_1", flow.proverbItem.Id);
     }
 
