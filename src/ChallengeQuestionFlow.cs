@@ -273,7 +273,6 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 					extraTimePoint += (int)((decimal.Round(((decimal)(5 - diffTime)),1,System.MidpointRounding.AwayFromZero))*11);
 					Debug.Log ("Diff: " + diffTime + " - Point: " + extraTimePoint);
 				} else {
-					extraTimePoint = extraTimePoint;
 					Debug.Log ("Diff: " + diffTime + " - Point: " + extraTimePoint);
 				}
 				button.GetComponent<Image> ().sprite = Resources.Load<Sprite> ("a_green_button");

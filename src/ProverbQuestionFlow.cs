@@ -131,7 +131,6 @@ public class ProverbQuestionFlow : MonoBehaviour {
 					extraTimePoint += (int)((decimal.Round ((decimal)(5f - diff), 1, System.MidpointRounding.AwayFromZero)) * correctScale);
 					Debug.Log ("Diff: " + diff + " - Point: " + extraTimePoint);
 				} else {
-					extraTimePoint = extraTimePoint;
 					Debug.Log ("Diff: " + diff + " - Point: " + extraTimePoint);
 				}
 

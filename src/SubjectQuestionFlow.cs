@@ -156,7 +156,6 @@ public class SubjectQuestionFlow : MonoBehaviour
 					extraTimePoint += (int)(decimal.Round ((decimal)(5.0f - diff), 1, System.MidpointRounding.AwayFromZero) * correctScale);
 					Debug.Log ("Diff: " + diff + " - Point: " + extraTimePoint);
 				} else {
-					extraTimePoint += 0;
 					Debug.Log ("Diff: " + diff + " - Point: " + extraTimePoint);
 				}
 
