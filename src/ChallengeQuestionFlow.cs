@@ -191,7 +191,6 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 			mediumListRuntime.RemoveAt (0);
 		} else if (questionModeCount%questionMode == 3 || questionModeCount%questionMode == 4) {
 			Debug.Log ("Hard: " + questionModeCount);
-			int value = Random.Range(0,hardListRuntime.Count);
 			item = hardListRuntime[0];
 			hardListRuntime.RemoveAt (0);
 		}
@@ -258,7 +257,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 		if (!waitForNewQuestionFlag) {
 			waitForNewQuestionFlag = true;
 			questionModeCount++;
-			if (questionModeCount == 5) {
+			if (questionModeCount == questionMode) {
 				questionModeCount = 0;
 			}
 			// The answer is matched by comparing the button's label with the key, which relies on
@@ -681,7 +680,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 					JSONObject json = new JSONObject (www.downloadHandler.text);
 					if (json.GetField ("status").str.Equals ("Success")) {
 						JSONObject me = json.GetField ("me");
-						long rank = json.GetField ("me").GetField ("rank").i;
+						long rank = me.GetField ("rank").i;
 						JSONObject obj = json.GetField ("result").GetField ("globalScore");
 
 						// Fills up to four rows, children 5 to 8. Rows 0 to 2 show the global top
