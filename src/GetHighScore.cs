@@ -62,7 +62,7 @@ public class GetHighScore : MonoBehaviour {
 			error = true;
 
 		} else {   
-			Debug.Log(www.downloadHandler.text.ToString());
+			Debug.Log(www.downloadHandler.text);
 
 			try {
 				JSONObject json = new JSONObject (www.downloadHandler.text);
@@ -167,7 +167,7 @@ public class GetHighScore : MonoBehaviour {
 			error = true;
 
 		} else {   
-			Debug.Log(www.downloadHandler.text.ToString());
+			Debug.Log(www.downloadHandler.text);
 
 			try {
 				JSONObject json = new JSONObject (www.downloadHandler.text);

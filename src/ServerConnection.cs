@@ -33,8 +33,6 @@ public class ServerConnection : MonoBehaviour
 			{
 				Debug.Log(j.list[i].GetField("title").str);
 			}
-
-			byte[] results = www.downloadHandler.data;
 		}
 	}
 }

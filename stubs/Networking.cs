@@ -8,7 +8,6 @@ namespace UnityEngine.Experimental.Networking
     public class DownloadHandler
     {
         public string text { get; internal set; }
-        public byte[] data { get; internal set; }
     }
 
     public class UnityWebRequest
@@ -30,8 +29,7 @@ namespace UnityEngine.Experimental.Networking
             {
                 using (HttpResponseMessage response = client.Send(new HttpRequestMessage(HttpMethod.Get, url)))
                 {
-                    downloadHandler.data = response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult();
-                    downloadHandler.text = System.Text.Encoding.UTF8.GetString(downloadHandler.data);
+                    downloadHandler.text = System.Text.Encoding.UTF8.GetString(response.Content.ReadAsByteArrayAsync().GetAwaiter().GetResult());
                 }
             }
             catch (Exception e)
