@@ -46,7 +46,7 @@ public class SubjectQuestionFlow : MonoBehaviour
 	public int totalPoint;
 
 	/// <summary>
-	/// A bonus of 10 per second left under five seconds; wrongScale is not read in the shown code.
+	/// A bonus of 10 per second left under five seconds; wrongScale is not read.
 	/// </summary>
 	private const int correctScale = 10;
 	private const int wrongScale = 3;
