@@ -214,32 +214,32 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 
 		subjectPanel.GetChild (1).GetChild (0).GetComponent<Text> ().text = item.Question;
 		// Random permutation of the four button slots. Each pick removes the chosen slot, so the
-		// four values never repeat. The key is then placed on slot value1 and the three wrong
+		// four values never repeat. The key is then placed on keySlot and the three wrong
 		// answers on the others.
-		List<int> integers = new List<int>();
-		integers.Add(0);
-		integers.Add(1);
-		integers.Add(2);
-		integers.Add(3);
+		List<int> slots = new List<int>();
+		slots.Add(0);
+		slots.Add(1);
+		slots.Add(2);
+		slots.Add(3);
 		int random = Random.Range (0,4);
-		int value1 = integers [random];
-		integers.RemoveAt (random);
+		int keySlot = slots [random];
+		slots.RemoveAt (random);
 		random = Random.Range (0,3);
-		int value2 = integers [random];
-		integers.RemoveAt (random);
+		int answer1Slot = slots [random];
+		slots.RemoveAt (random);
 		random = Random.Range (0,2);
-		int value3 = integers [random];
-		integers.RemoveAt (random);
-		int value4 = integers [0];
+		int answer2Slot = slots [random];
+		slots.RemoveAt (random);
+		int answer3Slot = slots [0];
 
 		for(int i = 0; i < 4; i++){
-			if (value1 == i) {
+			if (keySlot == i) {
 				subjectPanel.GetChild (2).GetChild (i).GetChild (0).GetComponent<Text> ().text = item.Key;
-			} else if (value2 == i) {
+			} else if (answer1Slot == i) {
 				subjectPanel.GetChild (2).GetChild (i).GetChild (0).GetComponent<Text> ().text = item.Answer1;
-			} else if (value3 == i) {
+			} else if (answer2Slot == i) {
 				subjectPanel.GetChild (2).GetChild (i).GetChild (0).GetComponent<Text> ().text = item.Answer2;
-			} else if (value4 == i) {
+			} else if (answer3Slot == i) {
 				subjectPanel.GetChild (2).GetChild (i).GetChild (0).GetComponent<Text> ().text = item.Answer3;
 			}
 		}
@@ -400,8 +400,8 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 	/// to six subjects. Every subject needs at least that many questions of each Degree, or the
 	/// indexing fails. Degrees other than 1 to 3 are ignored.
 	/// </summary>
-	private void fillSubjectList(int id){
-		if (id == 0) {
+	private void fillSubjectList(int key){
+		if (key == 0) {
 			XMLParser parser = new XMLParser ();
 			questionLists = parser.parseQuestionObjects ();
 		}
@@ -633,17 +633,17 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// When firstTime is set, this sends the score first, then fetches the leaderboard, and shows
-	/// the status text on panel while it runs. When firstAction is set, the final panel opens only
-	/// after a successful fetch. If the send fails, the fetch is skipped.
+	/// When sendScoreFirst is set, this sends the score first, then fetches the leaderboard, and
+	/// shows the status text on panel while it runs. When openFinalAfterFetch is set, the final panel
+	/// opens only after a successful fetch. If the send fails, the fetch is skipped.
 	/// </summary>
-	IEnumerator GetText(Transform panel, bool firstTime, bool firstAction) {
+	IEnumerator GetText(Transform panel, bool sendScoreFirst, bool openFinalAfterFetch) {
 		panel.gameObject.SetActive (true);
 
 		// Keeps the "sending" text on screen for at least 1.5 seconds.
 		yield return new WaitForSeconds (1.5f);
 		bool error = false;
-		if (firstTime) {
+		if (sendScoreFirst) {
 			UnityWebRequest wwwSend = UnityWebRequest.Get (URL1 + "UniqID=" + EscapeQueryValue (QuestionDBManager.getUniqueID ()) + "&name=" + EscapeQueryValue (QuestionDBManager.getName ()) + "&score=" + totalPoint);
 			yield return wwwSend.Send ();
 			if (wwwSend.isError) {
@@ -724,7 +724,7 @@ public class ChallengeQuestionFlow : MonoBehaviour {
 						panel.gameObject.SetActive (false);
 						namePanel.gameObject.SetActive (false);
 						finalPanel.GetChild (9).gameObject.SetActive (false);
-						if (firstAction) {
+						if (openFinalAfterFetch) {
 							openFinalPanel (totalPoint);
 						}
 					} else {
