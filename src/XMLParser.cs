@@ -23,27 +23,27 @@ public class XMLParser
         TextAsset textAsset = (TextAsset)Resources.Load(xmlPath, typeof(TextAsset));
 
         xmlDoc.LoadXml(textAsset.text);
-        XmlNodeList mapList = xmlDoc.GetElementsByTagName("Item");
-        foreach (XmlNode mapInfo in mapList)
+        XmlNodeList itemNodes = xmlDoc.GetElementsByTagName("Item");
+        foreach (XmlNode itemNode in itemNodes)
         {
             // InnerXml keeps markup, so a text like "a & b" comes back as "a &amp; b".
-            string id = mapInfo["id"].InnerXml;
-            string atasozu = mapInfo["atasozu"].InnerXml;
-            string key1 = mapInfo["key1"].InnerXml;
-            string cvp1_1 = mapInfo["cvp1_1"].InnerXml;
-            string cvp1_2 = mapInfo["cvp1_2"].InnerXml;
+            string id = itemNode["id"].InnerXml;
+            string atasozu = itemNode["atasozu"].InnerXml;
+            string key1 = itemNode["key1"].InnerXml;
+            string cvp1_1 = itemNode["cvp1_1"].InnerXml;
+            string cvp1_2 = itemNode["cvp1_2"].InnerXml;
             int degree2 = 0;
-            if (!mapInfo["degree2"].InnerXml.Equals(string.Empty))
+            if (!itemNode["degree2"].InnerXml.Equals(string.Empty))
             {
-                degree2 = int.Parse(mapInfo["degree2"].InnerXml);
+                degree2 = int.Parse(itemNode["degree2"].InnerXml);
             }
-            string key2 = mapInfo["key2"].InnerXml;
-            string cvp2_1 = mapInfo["cvp2_1"].InnerXml;
-            string cvp2_2 = mapInfo["cvp2_2"].InnerXml;
+            string key2 = itemNode["key2"].InnerXml;
+            string cvp2_1 = itemNode["cvp2_1"].InnerXml;
+            string cvp2_2 = itemNode["cvp2_2"].InnerXml;
             int degree1 = 0;
-            if (!mapInfo["degree1"].InnerXml.Equals(string.Empty))
+            if (!itemNode["degree1"].InnerXml.Equals(string.Empty))
             {
-                degree1 = int.Parse(mapInfo["degree1"].InnerXml);
+                degree1 = int.Parse(itemNode["degree1"].InnerXml);
             }
             // An item with a second key becomes two entries suffixed _1 and _2; otherwise it
             // becomes one entry suffixed _0. Empty degree fields count as 0.
@@ -69,18 +69,18 @@ public class XMLParser
         TextAsset textAsset = (TextAsset)Resources.Load(xmlPath, typeof(TextAsset));
 
         xmlDoc.LoadXml(textAsset.text);
-        XmlNodeList mapList = xmlDoc.GetElementsByTagName("Item");
-        foreach (XmlNode mapInfo in mapList)
+        XmlNodeList itemNodes = xmlDoc.GetElementsByTagName("Item");
+        foreach (XmlNode itemNode in itemNodes)
         {
-            string id = mapInfo["id"].InnerXml;
-            string question = mapInfo["question"].InnerXml;
-            string key = mapInfo["key"].InnerXml;
-            string cvp1 = mapInfo["cvp1"].InnerXml;
-            string cvp2 = mapInfo["cvp2"].InnerXml;
-            string cvp3 = mapInfo["cvp3"].InnerXml;
+            string id = itemNode["id"].InnerXml;
+            string question = itemNode["question"].InnerXml;
+            string key = itemNode["key"].InnerXml;
+            string cvp1 = itemNode["cvp1"].InnerXml;
+            string cvp2 = itemNode["cvp2"].InnerXml;
+            string cvp3 = itemNode["cvp3"].InnerXml;
             // Here degree is required; an empty value makes int.Parse throw.
-            int degree = int.Parse(mapInfo["degree"].InnerXml);
-            string img = mapInfo["img"].InnerXml;
+            int degree = int.Parse(itemNode["degree"].InnerXml);
+            string img = itemNode["img"].InnerXml;
 
             subjectList.Add(new SubjectItem(id, question, key, cvp1, cvp2, cvp3, degree, img, subject.ToString()));
         }
@@ -103,18 +103,18 @@ public class XMLParser
             TextAsset textAsset = (TextAsset)Resources.Load("XML/Subject" + (i + 1), typeof(TextAsset));
             xmlDoc.LoadXml(textAsset.text);
 
-            XmlNodeList mapList = xmlDoc.GetElementsByTagName("Item");
+            XmlNodeList itemNodes = xmlDoc.GetElementsByTagName("Item");
 
-            foreach (XmlNode mapInfo in mapList)
+            foreach (XmlNode itemNode in itemNodes)
             {
-                string id = mapInfo["id"].InnerXml;
-                string question = mapInfo["question"].InnerXml;
-                string key = mapInfo["key"].InnerXml;
-                string cvp1 = mapInfo["cvp1"].InnerXml;
-                string cvp2 = mapInfo["cvp2"].InnerXml;
-                string cvp3 = mapInfo["cvp3"].InnerXml;
-                int degree = int.Parse(mapInfo["degree"].InnerXml);
-                string img = mapInfo["img"].InnerXml;
+                string id = itemNode["id"].InnerXml;
+                string question = itemNode["question"].InnerXml;
+                string key = itemNode["key"].InnerXml;
+                string cvp1 = itemNode["cvp1"].InnerXml;
+                string cvp2 = itemNode["cvp2"].InnerXml;
+                string cvp3 = itemNode["cvp3"].InnerXml;
+                int degree = int.Parse(itemNode["degree"].InnerXml);
+                string img = itemNode["img"].InnerXml;
 
                 questionList.Add(new SubjectItem(id, question, key, cvp1, cvp2, cvp3, degree, img, "Subject" + (i + 1)));
             }
