@@ -55,19 +55,19 @@ public class QuestionDBManager : MonoBehaviour {
 
     public static List<string> getAskedQuestions(QuestionType type, int level)
     {
-        List<string> resultString = new List<string>();
+        List<string> resultList = new List<string>();
         int count = PlayerPrefs.GetInt(type + "-" + level + "_count");
         for (int i = 0; i < count; i++)
         {
             string temp = PlayerPrefs.GetString(type + "-" + level + "_" + i);
-            resultString.Add(temp);
+            resultList.Add(temp);
         }
         // Nothing asked yields an empty list, not null.
-        if (resultString.Count == 0)
+        if (resultList.Count == 0)
         {
             Debug.Log("QuestionList Not Found: -1");
         }
-        return resultString;
+        return resultList;
     }
 
     public static void clearQuestions(QuestionType type, int level)

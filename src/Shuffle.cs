@@ -12,16 +12,16 @@ public class Shuffle
 
         System.Random _random = new System.Random();
 
-        SubjectItem myGO;
+        SubjectItem temp;
 
         int n = aList.Count;
         for (int i = 0; i < n; i++)
         {
             // NextDouble returns a random number between 0 and 1.
             int r = i + (int)(_random.NextDouble() * (n - i));
-            myGO = aList[r];
+            temp = aList[r];
             aList[r] = aList[i];
-            aList[i] = myGO;
+            aList[i] = temp;
         }
         return aList;
 

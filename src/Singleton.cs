@@ -4,9 +4,9 @@ using UnityEngine;
 /// With isPersistant the first instance survives scene loads and later copies destroy themselves;
 /// otherwise the newest Awake takes the slot.
 /// </summary>
-public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Instance>
+public class Singleton<T> : MonoBehaviour where T : Singleton<T>
 {
-    public static Instance instance;
+    public static T instance;
     public bool isPersistant;
     public virtual void Awake()
     {
@@ -14,7 +14,7 @@ public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Inst
         {
             if (!instance)
             {
-                instance = this as Instance;
+                instance = this as T;
             }
             else
             {
@@ -24,7 +24,7 @@ public class Singleton<Instance> : MonoBehaviour where Instance : Singleton<Inst
         }
         else
         {
-            instance = this as Instance;
+            instance = this as T;
         }
     }
 }
